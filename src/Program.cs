@@ -40,12 +40,21 @@ namespace ConvertronPublish {
 		}
 
 		private static string GetCommit(out string branch) {
-			// HEAD holds "ref: refs/heads/<branch>"; the last path segment is taken as the branch
-			// name.
-			string[] temp = File.ReadAllText(headPath).Split('/');
+			// HEAD holds "ref: refs/heads/<branch>" (the name may hold slashes), whose commit stands
+			// in a loose ref file or in packed-refs, or a bare commit id when it is detached.
+			string head = File.ReadAllText(headPath).Trim();
+			string[] temp = head.Split(new[] { '/' }, 3);
 			branch = temp[temp.Length - 1].Trim();
+			if (temp.Length < 3) {
+				branch = "HEAD";
+				return head;
+			}
 
-			return File.ReadAllText(Path.Combine(refPath, branch)).Trim();
+			try {
+				return File.ReadAllText(Path.Combine(refPath, branch)).Trim();
+			} catch (IOException) {
+			}
+			return Array.Find(File.ReadAllLines(@".git\packed-refs"), line => line.EndsWith(head.Substring(4))).Split(' ')[0];
 		}
 	}
 }

@@ -23,5 +23,9 @@ rest=$'Aktueller Branch: work\r\nAktueller Commit: '$id$'\r\n'
 check "convertron_release_v1.0_(${id:0:7}).zip" $'Name der Version: v1.0\r\n'"$rest" v1.0
 check "convertron_release_${id:0:7}.zip" "$rest"
 check "convertron_release_${id:0:7}.zip" "$rest" "  "
+git checkout -qb feature/x; git pack-refs --all
+check "convertron_release_${id:0:7}.zip" "${rest/work/feature/x}"
+git checkout -q --detach
+check "convertron_release_${id:0:7}.zip" "${rest/work/HEAD}"
 echo "$pass passed, $fail failed"
 [ $fail = 0 ]
