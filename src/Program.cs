@@ -34,6 +34,7 @@ namespace ConvertronPublish {
 			} else {
 				zipName += "_" + commit.Substring(0, 7) + ".zip";
 			}
+			File.Delete(zipName);
 			ZipFile.CreateFromDirectory("release", zipName);
 
 			Directory.Delete("release", true);
