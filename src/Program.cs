@@ -44,9 +44,9 @@ namespace ConvertronPublish {
 			// HEAD holds "ref: refs/heads/<branch>" (the name may hold slashes), whose commit stands
 			// in a loose ref file or in packed-refs, or a bare commit id when it is detached.
 			string head = File.ReadAllText(headPath).Trim();
-			string[] temp = head.Split(new[] { '/' }, 3);
-			branch = temp[temp.Length - 1].Trim();
-			if (temp.Length < 3) {
+			string[] parts = head.Split(new[] { '/' }, 3);
+			branch = parts[parts.Length - 1].Trim();
+			if (parts.Length < 3) {
 				branch = "HEAD";
 				return head;
 			}
