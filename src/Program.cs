@@ -45,11 +45,11 @@ namespace ConvertronPublish {
 			// in a loose ref file or in packed-refs, or a bare commit id when it is detached.
 			string head = File.ReadAllText(headPath).Trim();
 			string[] parts = head.Split(new[] { '/' }, 3);
-			branch = parts[parts.Length - 1].Trim();
 			if (parts.Length < 3) {
 				branch = "HEAD";
 				return head;
 			}
+			branch = parts[parts.Length - 1].Trim();
 
 			try {
 				return File.ReadAllText(Path.Combine(refPath, branch)).Trim();
